@@ -1,0 +1,22 @@
+/*
+ * Declares a demo class holding an inspector-set notification type, marked with EnumMaskField, and
+ * a list for scheduled notification IDs.
+ */
+using UnityEngine;
+using System.Collections;
+using VoxelBusters.Utility;
+
+namespace VoxelBusters.NativePlugins.Demo
+{
+	public class NotificationDemo : NPDisabledFeatureDemo
+	{
+		#region Properties
+
+		[SerializeField, EnumMaskField(typeof(NotificationType))]
+		private NotificationType		m_notificationType;
+
+		private ArrayList				m_scheduledNotificationIDList			= new ArrayList();
+
+		#endregion
+	}
+}
