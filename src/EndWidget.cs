@@ -116,6 +116,7 @@ public class EndWidget : MonoBehaviour {
     private IEnumerator OnMainMenuCoroutine () {
         yield return Hide();
  
+        MainController.IsGamePaused = false;
         SceneManager.LoadScene (0);
     }
 

@@ -38,6 +38,7 @@ public class Scenario : ScriptableObject {
     public void Activate (Player player) {
         switch (Type) {
             case RewardType.IP:
+                player.ScorePenalty();
                 break;
 
             case RewardType.Budget:
