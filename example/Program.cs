@@ -86,7 +86,7 @@ static void PrintScreen () {
         if (o.GetComponent<Slider> () is Slider slider)
             parts.Add ("slider " + slider.value.ToString ("0.00"));
         if (o.GetComponent<CanvasGroup> () is CanvasGroup group)
-            parts.Add ("alpha " + group.alpha.ToString ("0.00"));
+            parts.Add ("group alpha " + group.alpha.ToString ("0.00"));
         if (o.GetComponent<Button> () != null)
             parts.Add ("[button]");
         if (o.GetComponent<AudioSource> () is AudioSource source)

@@ -77,12 +77,12 @@ public static class Scenes {
             "_AnimTime", 1f, "_Curve", new AnimationCurve (new Keyframe (0, 0), new Keyframe (.5f, 1), new Keyframe (1, 0)));
 
         var popupWindow = Obj ("PopupWindow", active: false);
-        Picture (popupWindow).raycastTarget = true;
+        Picture (popupWindow, raycast: true);
         var popup = Add<PopupWindow> (popupWindow, "_Title", Label (Obj ("PopupTitle", popupWindow)), "_DescriptionText", Label (Obj ("PopupText", popupWindow)));
         Set (popup, "_Buttons", new[] { Button ("PopupOk", popupWindow, popup.OnOk), Button ("PopupCancel", popupWindow, popup.Close) });
 
         var scenarioWindow = Obj ("ScenarioWindow", active: false);
-        Picture (scenarioWindow).raycastTarget = true;
+        Picture (scenarioWindow, raycast: true);
         var window = Add<ScenarioWindow> (scenarioWindow, "_Title", Label (Obj ("ScenarioTitle", scenarioWindow)),
             "_Description", Label (Obj ("ScenarioText", scenarioWindow)), "_OnOkText", Label (Obj ("OkText", scenarioWindow)),
             "_OnCancelText", Label (Obj ("CancelText", scenarioWindow)), "_Popup", popup);
@@ -149,11 +149,12 @@ public static class Scenes {
         return label;
     }
 
-    private static Image Picture (GameObject gameObject, float fill = 1, Color? color = null) {
+    // Backgrounds and the fade take the taps; the HUD lets them through.
+    private static Image Picture (GameObject gameObject, float fill = 1, Color? color = null, bool raycast = false) {
         var image = gameObject.AddComponent<Image> ();
         image.fillAmount = fill;
         image.color = color ?? new Color (1, 1, 1);
-        image.raycastTarget = false;
+        image.raycastTarget = raycast;
         return image;
     }
 
@@ -187,7 +188,7 @@ public static class Scenes {
 
     private static FadePanel Fade () {
         var fade = Obj ("Fade");
-        return Add<FadePanel> (fade, "_Image", Picture (fade, 1, new Color (0, 0, 0)));
+        return Add<FadePanel> (fade, "_Image", Picture (fade, 1, new Color (0, 0, 0), true));
     }
 
     private static void Sound () {
