@@ -81,7 +81,7 @@ static void PrintScreen () {
         if (o.GetComponent<Text> () is Text text)
             parts.Add ("\"" + text.text + "\"");
         if (o.GetComponent<Image> () is Image image)
-            parts.Add (string.Format ("image fill {0:0.00} color {1:0.00} {2:0.00} {3:0.00} alpha {4:0.00}",
+            parts.Add (string.Format ("image fill {0:0.000} color {1:0.00} {2:0.00} {3:0.00} alpha {4:0.00}",
                 image.fillAmount, image.color.r, image.color.g, image.color.b, image.color.a));
         if (o.GetComponent<Slider> () is Slider slider)
             parts.Add ("slider " + slider.value.ToString ("0.00"));
