@@ -45,13 +45,12 @@ namespace UnityEngine {
     public sealed class GameObject : Object {
         internal readonly List<Component> components = new List<Component> ();
 
+        // Of the component types, only RectTransform is honoured: it replaces the Transform.
         public GameObject (string name, params Type[] components) {
             this.name = name;
             transform = components.Contains (typeof (RectTransform)) ? new RectTransform () : new Transform ();
             Attach (transform);
             Engine.Objects.Add (this);
-            foreach (var type in components.Where (t => t != typeof (RectTransform)))
-                Attach ((Component) Activator.CreateInstance (type));
         }
 
         public Transform transform { get; }
