@@ -69,7 +69,9 @@ namespace UnityEngine {
             Input.down.Clear ();
         }
 
-        public static void Run (float seconds, float frame = 1f / 30) {
+        // Frames of 1/30 s.
+        public static void Run (float seconds) {
+            const float frame = 1f / 30;
             for (var time = frame; time < seconds + frame / 2 && !HasQuit; time += frame)
                 Frame (frame);
         }
