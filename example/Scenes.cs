@@ -101,12 +101,14 @@ public static class Scenes {
         Button ("PauseMenu", pauseWindow, pause.OnMainMenu);
 
         var endScreen = Obj ("EndScreen", active: false);
+        var canvas = endScreen.AddComponent<Canvas> ();
+        canvas.scaleFactor = 1.5f; // the 720x1280 layout fills the 1080x1920 screen
         var capture = Obj ("Capture", endScreen, true, typeof (RectTransform));
         ((RectTransform) capture.transform).rect = new Rect (0, 0, 720, 1280);
         var end = Add<EndWidget> (endScreen, "_Title", Label (Obj ("EndTitle", endScreen)), "_Description", Label (Obj ("EndText", endScreen)),
             "_CanvasGroup", Group (endScreen, 0), "_Graph", Graph ("End", endScreen), "_Status", Status ("EndInternet", endScreen),
             "_VpnGraph", Vpn ("EndVPN", endScreen), "_Fade", fade, "_Popup", popup,
-            "_Capturer", Add<UIWidgetCapturer> (capture, "_Canvas", endScreen.AddComponent<Canvas> ()));
+            "_Capturer", Add<UIWidgetCapturer> (capture, "_Canvas", canvas));
         Button ("Share", endScreen, end.OnShare);
         Button ("Restart", endScreen, end.OnRestart);
         Button ("Menu", endScreen, end.OnMainMenu);

@@ -122,7 +122,7 @@ public class Chip : MonoBehaviour, IPointerDownHandler {
             timer += Time.deltaTime;
         }
 
-        StartCoroutine(HideCoroutine ());
+        _HideTimer = StartCoroutine(HideCoroutine ());
     }
 
     private IEnumerator ActivateCoroutine () {

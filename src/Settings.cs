@@ -17,7 +17,7 @@ public static class Settings {
 
     #region Properties
 
-    private static float _Volume;
+    private static float _Volume = 1f;
 
     #endregion
 

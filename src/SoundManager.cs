@@ -47,7 +47,7 @@ public class SoundManager : MonoBehaviour {
     public void PlaySound (Sounds type) {
         var clip = _SoundClips[(int) type];
         
-        AudioSource.PlayClipAtPoint (clip, new Vector3 (0, 0, -10f));
+        _Source.PlayOneShot (clip);
     }
 
     public void Stop () {

@@ -37,8 +37,10 @@ public class UIWidgetCapturer : MonoBehaviour
 	/// </summary>
 	private IEnumerator CaptureCoroutine (Action<Texture2D> onEndCapture)
 	{
-		// The texture size is the rect's width and height, truncated to whole numbers.
-		Texture2D texture = new Texture2D ((int)_Widget.rect.width, (int)_Widget.rect.height, TextureFormat.ARGB32, false);
+		// The texture size is the rect's size in screen pixels, truncated to whole numbers.
+		width = (int)(_Widget.rect.width * _Canvas.scaleFactor);
+		height = (int)(_Widget.rect.height * _Canvas.scaleFactor);
+		Texture2D texture = new Texture2D (width, height, TextureFormat.ARGB32, false);
 
 		Vector3[] corners = new Vector3[4];
 		_Widget.GetWorldCorners (corners);
@@ -48,7 +50,7 @@ public class UIWidgetCapturer : MonoBehaviour
 
 		// corners[0] is the bottom-left corner, which matches ReadPixels' bottom-left screen
 		// origin once Camera.main projects it.
-		texture.ReadPixels (new Rect (Camera.main.WorldToScreenPoint (corners [0]), new Vector2 (_Widget.rect.width, _Widget.rect.height)), 0, 0);
+		texture.ReadPixels (new Rect (Camera.main.WorldToScreenPoint (corners [0]), new Vector2 (width, height)), 0, 0);
 
 		texture.Apply ();
 

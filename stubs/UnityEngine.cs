@@ -402,7 +402,10 @@ namespace UnityEngine {
         public Vector3 WorldToScreenPoint (Vector3 position) { return position; }
     }
 
-    public class Canvas : Component { }
+    // scaleFactor turns the layout's units into screen pixels; the scene sets it.
+    public class Canvas : Component {
+        public float scaleFactor = 1;
+    }
 
     public class CanvasGroup : Component {
         public float alpha = 1;
@@ -418,8 +421,8 @@ namespace UnityEngine {
             Engine.Print ("sound: " + gameObject.name + "'s source stops");
         }
 
-        public static void PlayClipAtPoint (AudioClip clip, Vector3 position) {
-            Engine.Print ("sound: " + clip.name);
+        public void PlayOneShot (AudioClip clip) {
+            Engine.Print (string.Format (CultureInfo.InvariantCulture, "sound: {0} at volume {1:0.00}", clip.name, volume));
         }
     }
 

@@ -4,6 +4,7 @@
  */
 using System.IO;
 using System.Linq;
+using System.Runtime.Loader;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
@@ -17,6 +18,8 @@ public class JobTests {
     private const float Frame = 1f / 30;
 
     public JobTests () {
+        // Settings is static: each test starts at a first launch's volume.
+        Settings.Volume = 1;
         Engine.Reset ();
         Random.InitState (2);
         Screen.width = 1080;
@@ -132,12 +135,17 @@ public class JobTests {
 
     [Fact]
     public void Job04_VolumeSetsTheSourceAndIsSavedOnClose () {
+        // Settings, loaded anew with nothing saved, as at a first launch.
+        var firstLaunch = new AssemblyLoadContext ("FirstLaunch").LoadFromAssemblyPath (typeof (Settings).Assembly.Location);
+        Assert.Equal (1f, firstLaunch.GetType ("Settings").GetProperty ("Volume").GetValue (null));
         Load (0);
         Click ("Settings");
         Engine.Run (.5f);
         Get<Slider> ("Volume").value = .3f;
         Engine.Frame (Frame);
         Assert.Equal (.3f, Get<AudioSource> ("Sound").volume);
+        SoundManager.Instance.PlaySound (SoundManager.Sounds.Hit);
+        Assert.Contains ("sound: Hit at volume 0.30", Engine.Output);
         Click ("CloseSettings");
         Engine.Run (.5f);
         Assert.False (Showing ("SettingsPanel"));
@@ -195,7 +203,7 @@ public class JobTests {
         Assert.Equal (1, Player.CurrentScore);
         Assert.Equal (1, Player.CompanyScore.Sum ());
         Assert.True (Player.TimeToLose > time);
-        Assert.Contains ("sound: Hit", Engine.Output);
+        Assert.Contains ("sound: Hit at volume 1.00", Engine.Output);
         Assert.Equal (1, PlayerPrefs.GetInt ("MaxScore"));
         Assert.Equal (1 / 550f, Get<Image> ("IPTotal").fillAmount);
         Assert.True (RunUntil (() => chip.transform.rotation.eulerAngles.x == 180));
@@ -209,7 +217,7 @@ public class JobTests {
         Engine.PointerDown (chip.gameObject);
         Assert.Equal (0, Player.CurrentScore);
         Assert.Contains ("vibrate", Engine.Output);
-        Assert.Contains ("sound: Alarm", Engine.Output);
+        Assert.Contains ("sound: Alarm at volume 1.00", Engine.Output);
         Engine.Run (.5f);
         Assert.True (Get<CanvasGroup> ("Alarm").alpha > .5f);
         Engine.PointerDown (Chips ()[0].gameObject);
@@ -240,7 +248,7 @@ public class JobTests {
         Assert.True (MainController.IsGamePaused);
         Assert.Equal ("Отчитаться", Text ("OkText"));
         Assert.Equal ("Отказать", Text ("CancelText"));
-        Assert.Contains ("sound: Typing", Engine.Output);
+        Assert.Contains ("sound: Typing at volume 1.00", Engine.Output);
         Assert.NotEqual ("Счётная палата просит отчёт о расходах на блокировки.", Text ("ScenarioText"));
         Engine.Run (3);
         Assert.Equal ("Счётная палата просит отчёт о расходах на блокировки.", Text ("ScenarioText"));
@@ -331,8 +339,8 @@ public class JobTests {
         Get<UIWidgetCapturer> ("Capture").Capture (t => texture = t);
         Assert.Null (texture);
         Engine.Frame (Frame);
-        Assert.Equal (720, texture.width);
-        Assert.Equal (1280, texture.height);
+        Assert.Equal (1080, texture.width);
+        Assert.Equal (1920, texture.height);
     }
 
     [Fact]
