@@ -378,7 +378,7 @@ public class JobTests {
         Engine.Run (.5f);
         Click ("Ok");
         Engine.Run (.5f);
-        Assert.NotEmpty (Chips ().Where (c => c.CurrentState == Chip.State.Active));
+        Assert.Contains (Chips (), c => c.CurrentState == Chip.State.Active);
         Assert.All (Chips ().Where (c => c.CurrentState == Chip.State.Active), c => Assert.Equal ("regulator", Face (c)));
     }
 
