@@ -26,7 +26,7 @@ public class BoardGrid : MonoBehaviour {
 
     #region Public
 
-    public Vector3 GetAnchorPositon (AnchorType type) {
+    public Vector3 GetAnchorPosition (AnchorType type) {
         return _Anchors[(int) type].position;
     }
 

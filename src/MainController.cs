@@ -27,7 +27,7 @@ public class MainController : MonoBehaviour {
     private float _Speed;
     private float _Timer;
 
-    private bool _IsActivetedCouroutineWorking;
+    private bool _IsActivatingCoroutineWorking;
     private Player _Player;
 
     private static bool _IsGamePaused;
@@ -64,7 +64,7 @@ public class MainController : MonoBehaviour {
         StartCoroutine (ActivationCoroutine());
 
         for (var i = 0; i < BoardSize; i++) {
-            _Chips.Add (CreateChip (_Grid.GetAnchorPositon ((BoardGrid.AnchorType) i)));
+            _Chips.Add (CreateChip (_Grid.GetAnchorPosition ((BoardGrid.AnchorType) i)));
         }
 
         _Player.OnGameEnd += OnGameEnd;
@@ -79,9 +79,9 @@ public class MainController : MonoBehaviour {
 
 	    var freeChips = _Chips.Where (x => x.CurrentState == Chip.State.Free).ToList();
 
-	    if (_Chips.Count - freeChips.Count < _Speed && !_IsActivetedCouroutineWorking) {
-	        _IsActivetedCouroutineWorking = true;
-	        StartCoroutine(ActivatChipCoroutine());
+	    if (_Chips.Count - freeChips.Count < _Speed && !_IsActivatingCoroutineWorking) {
+	        _IsActivatingCoroutineWorking = true;
+	        StartCoroutine(ActivateChipCoroutine());
 	    }
 
 	    _Timer += Time.deltaTime / 500;
@@ -109,13 +109,13 @@ public class MainController : MonoBehaviour {
 
     #region Coroutine
 
-    private IEnumerator ActivatChipCoroutine () {
+    private IEnumerator ActivateChipCoroutine () {
         for (var i = 0; i < _Speed; i++) {
             ActivateRandomChip();
             yield return new WaitForSeconds(UnityEngine.Random.Range(0.3f / _Speed, 4 / _Speed));
         }
 
-        _IsActivetedCouroutineWorking = false;
+        _IsActivatingCoroutineWorking = false;
     }
 
     private IEnumerator ActivationCoroutine () {
@@ -147,11 +147,11 @@ public class MainController : MonoBehaviour {
 
     #region Helpers
 
-    private Chip CreateChip (Vector3 postion) {
+    private Chip CreateChip (Vector3 position) {
         var chip = Instantiate (_ChipPrefab);
 
-        chip.StartPosition = postion;
-        chip.transform.position = postion;
+        chip.StartPosition = position;
+        chip.transform.position = position;
 
         chip.gameObject.SetActive(true);
         chip.Player = _Player;

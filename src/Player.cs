@@ -11,7 +11,7 @@ public class Player {
 
     #endregion
 
-    #region Preperties
+    #region Properties
 
     private int _CurrentScore;
     private float _TimeToLose;
