@@ -56,7 +56,7 @@ public class EndWidget : MonoBehaviour {
         yield return _Fade.Fade(true);
 
         var score = _MainController.Player.CurrentScore;
-        var percent = score / 550f;
+        var percent = score / (float) Player.MaxScore;
         _Graph.UpdateScore (score, _MainController.Player.CompanyScore);
         _Status.SetStatus (percent);
         _VpnGraph.UpdateGraph (percent);
@@ -129,7 +129,7 @@ public class EndWidget : MonoBehaviour {
     public void OnShare () {
         var sheet = new ShareSheet();
         var score = _MainController.Player.CurrentScore;
-        var percent = score / 550f;
+        var percent = score / (float) Player.MaxScore;
 
         if (_IsCheatWin) {
             sheet.Text = "Было принято решение не проводить бессмысленные блокировки. #блокировка #telegram #telegramживи";

@@ -15,10 +15,10 @@ public class IPCountGraph : MonoBehaviour {
     #region Public
 
     public void UpdateScore (int score, int[] companyScore) {
-        _IPCount.fillAmount = score / 550f;
+        _IPCount.fillAmount = score / (float) Player.MaxScore;
 
         for (int i = 0; i < companyScore.Length; i++) {
-            _CompanyIP[i].fillAmount = companyScore[i] / 550f;
+            _CompanyIP[i].fillAmount = companyScore[i] / (float) Player.MaxScore;
         }
     }
 

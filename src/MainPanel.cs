@@ -41,8 +41,8 @@ public class MainPanel : MonoBehaviour {
 
     private void UpdateGraph (int score, int[] compScores) {
         _Graph.UpdateScore (score, compScores);
-        _Status.SetStatus (score / 550f);
-        _VpnGraph.UpdateGraph (score / 550f);
+        _Status.SetStatus (score / (float) Player.MaxScore);
+        _VpnGraph.UpdateGraph (score / (float) Player.MaxScore);
     }
 
     private void OnDestroy () {

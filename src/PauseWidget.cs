@@ -25,9 +25,9 @@ public class PauseWidget : MonoBehaviour
 	{
 		_CanvasGroup.interactable = isShow;
 		float timer = 0f;
-		while (timer < 0.3f)
+		while (timer < FadePanel.FadeTime)
 		{
-			float phase = timer / 0.3f;
+			float phase = timer / FadePanel.FadeTime;
 			yield return null;
 			// phase is taken before the wait, so each frame shows the previous step's progress.
 			// The exact final alpha is set after the loop.
