@@ -20,7 +20,7 @@ public class PauseWidget : MonoBehaviour
 	/// <summary>
 	/// Корутина показа паузы
 	/// </summary>
-	/// <param name="isShow">Если истина - показвает паузу</param>
+	/// <param name="isShow">Если истина - показывает паузу</param>
 	public IEnumerator Show (bool isShow)
 	{
 		_CanvasGroup.interactable = isShow;

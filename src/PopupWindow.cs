@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using System;
 
 /// <summary>
-/// Контролепров всплывающего сообщения
+/// Контроллер всплывающего сообщения
 /// </summary>
 public class PopupWindow : MonoBehaviour
 {

@@ -21,7 +21,7 @@ public class RateMyAppAdvanced : MonoBehaviour, IRateMyAppDelegate
 
 	public bool CanShowRateMyAppDialog()
 	{
-		// Return true evrey time to see your logic working :)
+		// Return true every time to see your logic working :)
 		return true;
 	}
 	

@@ -15,7 +15,7 @@ public class VPNGraph : MonoBehaviour
 	/// <summary>
 	/// Обновление графика
 	/// </summary>
-	/// <param name="percent">Скорость провалера</param>
+	/// <param name="percent">Скорость провайдера</param>
 	public void UpdateGraph (float percent)
 	{
 		_Image.fillAmount = 1f - percent;
